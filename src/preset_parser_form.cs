@@ -919,8 +919,8 @@ namespace preset_parser
               output_box.ClearSelected();
               output_box.SetSelected(output_box.Items.Count-1, true);
 
-              // This writes the far plane text after the bound at 433 has been applied, so it is
-              // never below 120 when it came from the ini.
+              // This writes the far plane text after the lower bound in the parse loop has been
+              // applied, so it is never below 120 when it came from the ini.
               sw.WriteLine("o_max_farplane=" + o_max_farplane);
               sw.WriteLine("o_max_farplane=" + o_max_farplane);
               output_box.Items.Add("Writing \"o_max_farplane\" value...");
