@@ -30,7 +30,7 @@ namespace preset_parser
     private System.Windows.Forms.TextBox output_location;
     private System.Windows.Forms.Button output_bowse;
     private System.Windows.Forms.Label output_label;
-    private System.Windows.Forms.Label label1;
+    private System.Windows.Forms.Label input_label;
     private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
     private System.Windows.Forms.TextBox eq2ui_custompreset_path;
     private System.Windows.Forms.RadioButton steelbottom_style;
@@ -91,7 +91,7 @@ namespace preset_parser
       this.output_location = new System.Windows.Forms.TextBox();
       this.output_bowse = new System.Windows.Forms.Button();
       this.output_label = new System.Windows.Forms.Label();
-      this.label1 = new System.Windows.Forms.Label();
+      this.input_label = new System.Windows.Forms.Label();
       this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
       this.eq2ui_custompreset_path = new System.Windows.Forms.TextBox();
       this.profile_select.SuspendLayout();
@@ -261,15 +261,15 @@ namespace preset_parser
       this.output_label.Text = "Output Location";
       this.output_label.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
       // 
-      // label1
+      // input_label
       // 
-      this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-      this.label1.Location = new System.Drawing.Point(8, 0);
-      this.label1.Name = "label1";
-      this.label1.Size = new System.Drawing.Size(272, 16);
-      this.label1.TabIndex = 12;
-      this.label1.Text = "EQ2_Recent.INI Location";
-      this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+      this.input_label.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+      this.input_label.Location = new System.Drawing.Point(8, 0);
+      this.input_label.Name = "input_label";
+      this.input_label.Size = new System.Drawing.Size(272, 16);
+      this.input_label.TabIndex = 12;
+      this.input_label.Text = "EQ2_Recent.INI Location";
+      this.input_label.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
       // 
       // folderBrowserDialog1
       // 
@@ -291,7 +291,7 @@ namespace preset_parser
       this.CancelButton = this.exit_button;
       this.ClientSize = new System.Drawing.Size(292, 316);
       this.Controls.Add(this.eq2ui_custompreset_path);
-      this.Controls.Add(this.label1);
+      this.Controls.Add(this.input_label);
       this.Controls.Add(this.output_label);
       this.Controls.Add(this.output_bowse);
       this.Controls.Add(this.output_location);
