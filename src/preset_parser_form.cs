@@ -28,7 +28,7 @@ namespace preset_parser
     private System.Windows.Forms.ListBox output_box;
     private System.Windows.Forms.Button input_browse;
     private System.Windows.Forms.TextBox output_location;
-    private System.Windows.Forms.Button output_bowse;
+    private System.Windows.Forms.Button output_browse;
     private System.Windows.Forms.Label output_label;
     private System.Windows.Forms.Label input_label;
     private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
@@ -89,7 +89,7 @@ namespace preset_parser
       this.exit_button = new System.Windows.Forms.Button();
       this.output_box = new System.Windows.Forms.ListBox();
       this.output_location = new System.Windows.Forms.TextBox();
-      this.output_bowse = new System.Windows.Forms.Button();
+      this.output_browse = new System.Windows.Forms.Button();
       this.output_label = new System.Windows.Forms.Label();
       this.input_label = new System.Windows.Forms.Label();
       this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
@@ -242,14 +242,14 @@ namespace preset_parser
       this.output_location.TabIndex = 9;
       this.output_location.Text = "C:\\Program Files\\Sony\\Everquest II\\UI";
       // 
-      // output_bowse
+      // output_browse
       // 
-      this.output_bowse.Location = new System.Drawing.Point(256, 56);
-      this.output_bowse.Name = "output_bowse";
-      this.output_bowse.Size = new System.Drawing.Size(24, 23);
-      this.output_bowse.TabIndex = 10;
-      this.output_bowse.Text = "...";
-      this.output_bowse.Click += new System.EventHandler(this.output_bowse_Click);
+      this.output_browse.Location = new System.Drawing.Point(256, 56);
+      this.output_browse.Name = "output_browse";
+      this.output_browse.Size = new System.Drawing.Size(24, 23);
+      this.output_browse.TabIndex = 10;
+      this.output_browse.Text = "...";
+      this.output_browse.Click += new System.EventHandler(this.output_browse_Click);
       // 
       // output_label
       // 
@@ -293,7 +293,7 @@ namespace preset_parser
       this.Controls.Add(this.eq2ui_custompreset_path);
       this.Controls.Add(this.input_label);
       this.Controls.Add(this.output_label);
-      this.Controls.Add(this.output_bowse);
+      this.Controls.Add(this.output_browse);
       this.Controls.Add(this.output_location);
       this.Controls.Add(this.output_box);
       this.Controls.Add(this.exit_button);
@@ -1286,7 +1286,7 @@ namespace preset_parser
     /// <summary>
     /// Picks the folder the XML is written to. Any result other than Cancel is taken as a choice.
     /// </summary>
-    private void output_bowse_Click(object sender, System.EventArgs e)
+    private void output_browse_Click(object sender, System.EventArgs e)
     {
       if (folderBrowserDialog1.ShowDialog() != DialogResult.Cancel)
         output_location.Text = folderBrowserDialog1.SelectedPath;

@@ -171,7 +171,7 @@ public class preset_parser_form_tests : IDisposable
     {
       using (preset_parser_form form = start())
       {
-        answer_dialog(form, "output_bowse", "OK", dialog =>
+        answer_dialog(form, "output_browse", "OK", dialog =>
         {
           TreeView tree = dialog.Controls.OfType<TreeView>().First();
           tree.SelectedNode.Expand();
