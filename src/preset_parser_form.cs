@@ -1331,17 +1331,17 @@ namespace preset_parser
                 openFileDialog1.FileName = strings_in[1];
               }
             else if (strings_in[0] == "kosmos_style")
-              kosmos_style.Checked = (strings_in[1] == "True" ? true : false);
+              kosmos_style.Checked = strings_in[1] == "True";
             else if (strings_in[0] == "nedra_style")
-              nedra_style.Checked = (strings_in[1] == "True" ? true : false);
+              nedra_style.Checked = strings_in[1] == "True";
             else if (strings_in[0] == "steelbottom_style")
-              steelbottom_style.Checked = (strings_in[1] == "True" ? true : false);
+              steelbottom_style.Checked = strings_in[1] == "True";
             else if (strings_in[0] == "profile_1")
-              profile_1.Checked = (strings_in[1] == "True" ? true : false);
+              profile_1.Checked = strings_in[1] == "True";
             else if (strings_in[0] == "profile_2")
-              profile_2.Checked = (strings_in[1] == "True" ? true : false);
+              profile_2.Checked = strings_in[1] == "True";
             else if (strings_in[0] == "profile_3")
-              profile_3.Checked = (strings_in[1] == "True" ? true : false);
+              profile_3.Checked = strings_in[1] == "True";
           }
             // Lines applied before a failure keep their values. For example, a recognised key with
             // no value throws at strings_in[1], and everything read up to that line is already
